@@ -1,0 +1,6 @@
+namespace GARNELIO.App.Expression.Hyper
+{
+    partial class Interpreter
+    {
+    }
+}
