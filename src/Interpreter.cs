@@ -72,7 +72,7 @@ namespace GARNELIO.App.Expression.Hyper
             foreach (char Ch in Text)
             {
                 if (!Char.IsLetterOrDigit(Ch) && Ch != '_')
-                    throw new ExpressionException(String.Format("Invalid character:'{0}' for a varialbe name.", Text));
+                    throw new ExpressionException(String.Format("Invalid character:'{0}' for a varialbe name.", Ch));
             }
 
             if (VariableMapping.ContainsKey(Text))
@@ -266,7 +266,7 @@ namespace GARNELIO.App.Expression.Hyper
                     case WordType.Var:
                         // A name followed directly by '(' becomes a function call; its upper-cased
                         // name is the operator name.
-                        if (independant < Words.Count - 1 && Words[independant + 1].Type == WordType.Brk &&
+                        if (independant < Words.Count - 1 && Words[independant + 1].Type == WordType.Brt &&
                             ((Bracket)Words[independant + 1]).Begin)
                         {
                             Variable TempVariableObj = Words[independant] as Variable;
