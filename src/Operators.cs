@@ -67,10 +67,10 @@ namespace GARNELIO.App.Expression.Hyper {
             // unchanged.
             var TopLevel = Convert.ToInt32(Math.Floor(Numbers[1]));
             var Result = Numbers[0];
-            // Raising the running result to the base gives a power tower of height TopLevel; for
-            // base 2 and height 3, (2^2)^2 is 16.
+            // Raising the base to the running result gives a power tower of height TopLevel; for
+            // base 2 and height 4, 2^(2^(2^2)) is 65536.
             for (var i = 1; i < TopLevel; i++)
-                Result = Math.Pow(Result, Numbers[0]);
+                Result = Math.Pow(Numbers[0], Result);
             return Result.ToString();
         }
         public static string SIN(params string[] Params) {
@@ -110,11 +110,10 @@ namespace GARNELIO.App.Expression.Hyper {
             int IntResult = Convert.ToInt32(Math.Abs(Numbers[0]));
             if (IntResult == 0)
                 return 1.ToString();
-            // Each pass multiplies by i - 1, so 4 gives 4*3*2*1 = 24; products beyond int range
-            // overflow silently.
+            // Each pass multiplies by i - 1, so 4 gives 4*3*2*1 = 24.
+            double Result = IntResult;
             for (int i = IntResult; i > 1; i--)
-                IntResult *= i - 1;
-            double Result = Convert.ToDouble(IntResult);
+                Result *= i - 1;
             return (Numbers[0] >= 0 ? Result : 1d / Result).ToString();
         }
         public static string PERMUT(params string[] Params) {
@@ -173,7 +172,7 @@ namespace GARNELIO.App.Expression.Hyper {
         public static string OR(params string[] Params) {
             var Numbers = Params.Select(p => Convert.ToDouble(p)).ToArray();
             foreach (var N in Numbers)
-                if (N == 1)
+                if (N != 0)
                     return 1.ToString();
             return 0.ToString();
         }
@@ -206,8 +205,7 @@ namespace GARNELIO.App.Expression.Hyper {
             return (Numbers.Contains(n)?1:0).ToString();
         }
         public static string ISNULL(params string[] Params) {
-            // Only a null params array counts; a null or empty argument inside the array yields 0.
-            return (Params==null?1:0).ToString();
+            return (Params[0]==null?1:0).ToString();
         }
         public static string PI(params string[] Params) {
             return Math.PI.ToString();
