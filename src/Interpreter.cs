@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace GARNELIO.App.Expression.Hyper
@@ -211,16 +212,16 @@ namespace GARNELIO.App.Expression.Hyper
                 if (!Char.IsDigit(Ch) && Ch != '.')
                 {
                     string sExp = Expression.Substring(0, i);
-                    // Double.TryParse uses the current culture, so which decimal separator is
-                    // accepted depends on it.
-                    if (Double.TryParse(sExp, out Constant))
+                    // The scan takes '.' as the decimal separator, so the text is read in the
+                    // invariant culture whatever the current one is.
+                    if (Double.TryParse(sExp, NumberStyles.Float, CultureInfo.InvariantCulture, out Constant))
                         return Expression.Substring(i);
                     else
                         throw new ExpressionException(String.Format("Invalid number format:\"{0}\"", sExp));
                 }
             }
 
-            if (Double.TryParse(Expression, out Constant))
+            if (Double.TryParse(Expression, NumberStyles.Float, CultureInfo.InvariantCulture, out Constant))
                 return "";
             else
                 throw new ExpressionException(String.Format("Invalid number format:\"{0}\"", Expression));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GARNELIO.App.Expression.Hyper;
 using Xunit;
 
@@ -53,6 +54,21 @@ namespace GARNELIO.App.Expression.Hyper.Tests
             Assert.Equal("-1", Interpreter.GenerateProcedure("-(1 + 2) * 3 - x").Calculate("-8"));
             Assert.Equal("1", Interpreter.GenerateProcedure("STR_EQ(\"a\\\"b\", s)").Calculate("a\"b"));
             Assert.Equal("word", Interpreter.GenerateProcedure("s").Calculate("word"));
+        }
+
+        [Fact]
+        public void ReadsADecimalDotUnderACommaCulture()
+        {
+            var Culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("2,5", Arithmetic().GenerateProcedure("1.5 + 1").Calculate());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = Culture;
+            }
         }
 
         [Theory]
