@@ -1,6 +1,0 @@
-namespace GARNELIO.App.Expression.Hyper
-{
-    partial class Interpreter
-    {
-    }
-}
