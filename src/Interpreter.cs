@@ -260,37 +260,37 @@ namespace GARNELIO.App.Expression.Hyper
 
         private Expression Gramma(List<IWord> Words)
         {
-            for (int independant = 0; independant < Words.Count; ++independant)
+            for (int i = 0; i < Words.Count; ++i)
             {
-                switch (Words[independant].Type)
+                switch (Words[i].Type)
                 {
                     case WordType.Var:
                         // A name followed directly by '(' becomes a function call; its upper-cased
                         // name is the operator name.
-                        if (independant < Words.Count - 1 && Words[independant + 1].Type == WordType.Brt &&
-                            ((Bracket)Words[independant + 1]).Begin)
+                        if (i < Words.Count - 1 && Words[i + 1].Type == WordType.Brt &&
+                            ((Bracket)Words[i + 1]).Begin)
                         {
-                            Variable TempVariableObj = Words[independant] as Variable;
-                            Words[independant] = new Operator() { Text = TempVariableObj.Text.ToUpper() };
+                            Variable TempVariableObj = Words[i] as Variable;
+                            Words[i] = new Operator() { Text = TempVariableObj.Text.ToUpper() };
                             continue;
                         }
-                        else if (VariableMapping.ContainsKey(Words[independant].Text))
+                        else if (VariableMapping.ContainsKey(Words[i].Text))
                         {
-                            Variable TempOrigVariable = Words[independant] as Variable;
-                            Words[independant] = new Operator() { Text = VariableMapping[TempOrigVariable.Text] };
+                            Variable TempOrigVariable = Words[i] as Variable;
+                            Words[i] = new Operator() { Text = VariableMapping[TempOrigVariable.Text] };
                             // A mapped variable becomes a call with empty brackets, such as "pi"
                             // becoming PI().
-                            Words.InsertRange(independant + 1, new IWord[] { BeginBracket, EndBracket });
+                            Words.InsertRange(i + 1, new IWord[] { BeginBracket, EndBracket });
                             // Skips the two inserted brackets.
-                            independant += 2;
+                            i += 2;
                             continue;
                         }
                         break;
                     case WordType.Sym:
-                        Symbol TempSymObj = Words[independant] as Symbol;
+                        Symbol TempSymObj = Words[i] as Symbol;
                         // The arity depends on the already-rewritten word before the symbol, so
                         // the left-to-right order matters.
-                        Words[independant] = FindSymbol(TempSymObj.Text, GetSymbolArity(Words, independant));
+                        Words[i] = FindSymbol(TempSymObj.Text, GetSymbolArity(Words, i));
                         break;
                 }
             }
@@ -305,17 +305,17 @@ namespace GARNELIO.App.Expression.Hyper
             int Arity = 0;
             if (Index > 0)
             {
-                IWord Ths = Environment[Index - 1];
+                IWord Previous = Environment[Index - 1];
                 // An operator word on the left does not count, but a call's closing bracket does.
-                if (Ths.Type == WordType.Var || Ths.Type == WordType.Con || Ths == EndBracket)
+                if (Previous.Type == WordType.Var || Previous.Type == WordType.Con || Previous == EndBracket)
                     ++Arity;
             }
             if (Index < Environment.Count - 1)
             {
-                IWord Tmr = Environment[Index + 1];
+                IWord Next = Environment[Index + 1];
                 // A following symbol is not an operand, so "a+-b" throws here unless "+-" is
                 // registered as one symbol.
-                if (Tmr.Type == WordType.Var || Tmr.Type == WordType.Con || Tmr == BeginBracket)
+                if (Next.Type == WordType.Var || Next.Type == WordType.Con || Next == BeginBracket)
                     ++Arity;
                 else
                     throw new ExpressionException(String.Format("Symbol:\"{0}\" has no parameter following it.", Environment[Index].Text));
@@ -330,11 +330,11 @@ namespace GARNELIO.App.Expression.Hyper
 
         private Symbol FindSymbol(string Text, int Arity)
         {
-            var Linq = from Symbol in ReservedSymbols
+            var Matches = from Symbol in ReservedSymbols
                        where Symbol.Text == Text && Symbol.Arity == Arity
                        select Symbol;
-            if (Linq.Count() > 0)
-                return Linq.First();
+            if (Matches.Count() > 0)
+                return Matches.First();
             else
                 throw new ExpressionException(String.Format("No symbol matches requirement with text \"{0}\" and arity {1}.", Text, Arity));
         }
@@ -613,13 +613,13 @@ namespace GARNELIO.App.Expression.Hyper
                             case 1:
                                 // A unary symbol takes only the word on its right; a missing one
                                 // throws ArgumentOutOfRangeException.
-                                IWord ParamMr = Subexp[index + 1];
+                                IWord ParamMWord = Subexp[index + 1];
                                 string ParamM;
-                                if (ParamMr.Type == WordType.Con)
-                                    ParamM = '"' + ParamMr.Text + '"';
+                                if (ParamMWord.Type == WordType.Con)
+                                    ParamM = '"' + ParamMWord.Text + '"';
                                 else
                                 {
-                                    ParamM = ParamMr.Text;
+                                    ParamM = ParamMWord.Text;
                                     // Names starting with a digit are not registered as user
                                     // variables.
                                     if(!Char.IsDigit(ParamM[0])) Proc.RegistUserVariable(ParamM);
@@ -634,22 +634,22 @@ namespace GARNELIO.App.Expression.Hyper
                             case 2:
                                 // For example, "a + b * c" with '*' above '+' produces t1 = b*c,
                                 // then t2 = a+t1.
-                                IWord ParamLr = Subexp[index - 1];
+                                IWord ParamLWord = Subexp[index - 1];
                                 string ParamL;
-                                if (ParamLr.Type == WordType.Con)
-                                    ParamL = '"' + ParamLr.Text + '"';
+                                if (ParamLWord.Type == WordType.Con)
+                                    ParamL = '"' + ParamLWord.Text + '"';
                                 else
                                 {
-                                    ParamL = ParamLr.Text;
+                                    ParamL = ParamLWord.Text;
                                     if (!Char.IsDigit(ParamL[0])) Proc.RegistUserVariable(ParamL);
                                 }
-                                IWord ParamRr = Subexp[index + 1];
+                                IWord ParamRWord = Subexp[index + 1];
                                 string ParamR;
-                                if (ParamRr.Type == WordType.Con)
-                                    ParamR = '"' + ParamRr.Text + '"';
+                                if (ParamRWord.Type == WordType.Con)
+                                    ParamR = '"' + ParamRWord.Text + '"';
                                 else
                                 {
-                                    ParamR = ParamRr.Text;
+                                    ParamR = ParamRWord.Text;
                                     if (!Char.IsDigit(ParamR[0])) Proc.RegistUserVariable(ParamR);
                                 }
                                 RetVar = Proc.RegistVariable();

@@ -13,7 +13,7 @@ namespace GARNELIO.App.Expression.Hyper
         /// </summary>
         public OperatorFactory(params Type[] OpDefiners)
         {
-            Host = new Dictionary<string, DeleOperator>();
+            Cache = new Dictionary<string, DeleOperator>();
             this.OpDefiners = new List<Type>();
             this.OpDefiners.AddRange(OpDefiners);
             this.OpDefiners.Add(typeof(Operators));
@@ -22,10 +22,10 @@ namespace GARNELIO.App.Expression.Hyper
         public DeleOperator GenerateOperatorObject(string OpName)
         {
             // Delegates are cached by name; Clear drops the cache.
-            if (Host.ContainsKey(OpName))
-                return Host[OpName];
+            if (Cache.ContainsKey(OpName))
+                return Cache[OpName];
 
-            DeleOperator DealObj = null;
+            DeleOperator OperatorObject = null;
             
             foreach (Type Definer in OpDefiners)
             {
@@ -38,24 +38,24 @@ namespace GARNELIO.App.Expression.Hyper
                 {
                     // With the as cast, a signature mismatch makes CreateDelegate throw
                     // ArgumentException rather than return null.
-                    DealObj =
+                    OperatorObject =
                         Delegate.CreateDelegate(typeof(DeleOperator), OpInfo) as DeleOperator;
                     break;
                 }
             }
 
-            if (DealObj == null)
+            if (OperatorObject == null)
                 throw new ExpressionException(String.Format("Cannot locate the method {0}.", OpName));
             else
             {
-                Host.Add(OpName, DealObj);
-                return DealObj;
+                Cache.Add(OpName, OperatorObject);
+                return OperatorObject;
             }
         }
 
         public void Clear()
         {
-            Host.Clear();
+            Cache.Clear();
         }
 
         /// <summary>
@@ -90,6 +90,6 @@ namespace GARNELIO.App.Expression.Hyper
         }
 
         private List<Type> OpDefiners;
-        private Dictionary<string, DeleOperator> Host;
+        private Dictionary<string, DeleOperator> Cache;
     }
 }

@@ -107,12 +107,12 @@ namespace GARNELIO.App.Expression.Hyper {
             var Numbers = Params.Select(p => Convert.ToDouble(p)).ToArray();
             // The magnitude is rounded to an int, and a negative input later yields the reciprocal
             // of the factorial.
-            int IntResult = Convert.ToInt32(Math.Abs(Numbers[0]));
-            if (IntResult == 0)
+            int IntNumber = Convert.ToInt32(Math.Abs(Numbers[0]));
+            if (IntNumber == 0)
                 return 1.ToString();
             // Each pass multiplies by i - 1, so 4 gives 4*3*2*1 = 24.
-            double Result = IntResult;
-            for (int i = IntResult; i > 1; i--)
+            double Result = IntNumber;
+            for (int i = IntNumber; i > 1; i--)
                 Result *= i - 1;
             return (Numbers[0] >= 0 ? Result : 1d / Result).ToString();
         }
@@ -229,10 +229,10 @@ namespace GARNELIO.App.Expression.Hyper {
                 case 1:
                     return (Numbers[0] + ForRandom.NextDouble() - ForRandom.NextDouble()).ToString();
                 default:
-                    var Effect = Math.Abs(Numbers[1] - Numbers[0]);
+                    var Width = Math.Abs(Numbers[1] - Numbers[0]);
                     // Centred on the midpoint of the two bounds; halving the (-1, 1) spread keeps
                     // results strictly within them, e.g. bounds 2 and 6 give values in (2, 6).
-                    return ((ForRandom.NextDouble() - ForRandom.NextDouble())/2 * Effect + ((Numbers[0]+Numbers[1])/2)).ToString();
+                    return ((ForRandom.NextDouble() - ForRandom.NextDouble())/2 * Width + ((Numbers[0]+Numbers[1])/2)).ToString();
             }
         }
 
