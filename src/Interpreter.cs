@@ -270,14 +270,12 @@ namespace GARNELIO.App.Expression.Hyper
                         if (i < Words.Count - 1 && Words[i + 1].Type == WordType.Brt &&
                             ((Bracket)Words[i + 1]).Begin)
                         {
-                            Variable TempVariableObj = Words[i] as Variable;
-                            Words[i] = new Operator() { Text = TempVariableObj.Text.ToUpper() };
+                            Words[i] = new Operator() { Text = Words[i].Text.ToUpper() };
                             continue;
                         }
                         else if (VariableMapping.ContainsKey(Words[i].Text))
                         {
-                            Variable TempOrigVariable = Words[i] as Variable;
-                            Words[i] = new Operator() { Text = VariableMapping[TempOrigVariable.Text] };
+                            Words[i] = new Operator() { Text = VariableMapping[Words[i].Text] };
                             // A mapped variable becomes a call with empty brackets, such as "pi"
                             // becoming PI().
                             Words.InsertRange(i + 1, new IWord[] { BeginBracket, EndBracket });
@@ -287,10 +285,9 @@ namespace GARNELIO.App.Expression.Hyper
                         }
                         break;
                     case WordType.Sym:
-                        Symbol TempSymObj = Words[i] as Symbol;
                         // The arity depends on the already-rewritten word before the symbol, so
                         // the left-to-right order matters.
-                        Words[i] = FindSymbol(TempSymObj.Text, GetSymbolArity(Words, i));
+                        Words[i] = FindSymbol(Words[i].Text, GetSymbolArity(Words, i));
                         break;
                 }
             }

@@ -225,7 +225,7 @@ namespace GARNELIO.App.Expression.Hyper {
                 case 0:
                     // The difference of two uniform draws follows a triangular distribution on
                     // (-1, 1) centred on 0.
-                    return ((ForRandom.NextDouble() - ForRandom.NextDouble())).ToString();
+                    return (ForRandom.NextDouble() - ForRandom.NextDouble()).ToString();
                 case 1:
                     return (Numbers[0] + ForRandom.NextDouble() - ForRandom.NextDouble()).ToString();
                 default:

@@ -63,7 +63,7 @@ namespace GARNELIO.App.Expression.Hyper {
             int i = Variables.Count;
             string Name;
             do {
-                Name = @"" + i + "_var";
+                Name = i + "_var";
                 if(RegistVariable(Name))
                     return Name;
                 i++;
