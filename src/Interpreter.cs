@@ -378,7 +378,7 @@ namespace GARNELIO.App.Expression.Hyper
                 get
                 {
                     // IndexOf uses reference equality here because Bracket does not override
-                    // Equals in the shown code.
+                    // Equals.
                     return Words.IndexOf(EndBracket);
                 }
             }

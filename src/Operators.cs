@@ -166,8 +166,7 @@ namespace GARNELIO.App.Expression.Hyper {
             return 1.ToString();
         }
         /// <summary>
-        /// Only an exact 1 counts as true here, unlike AND, which treats every nonzero value as
-        /// true.
+        /// Any nonzero operand gives 1, so, as in AND, every nonzero value counts as true.
         /// </summary>
         public static string OR(params string[] Params) {
             var Numbers = Params.Select(p => Convert.ToDouble(p)).ToArray();
